@@ -62,6 +62,7 @@ namespace UpdateOnFly_OPC_UA
             this.Controls.Add(this.label6);
             this.Name = "Form1";
             this.Text = "Автоматическое обновление";
+            this.Load += new System.EventHandler(this.Form1_Load);
             this.ResumeLayout(false);
 
         }

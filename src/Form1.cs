@@ -48,7 +48,7 @@ namespace UpdateOnFly_OPC_UA
                 while (Process.GetProcessesByName(args[0]).Length > 0)
                 {
                     Process[] localProcs = Process.GetProcessesByName(args[0]);
-                    for (int i = 1; i < localProcs.Length; i++)
+                    for (int i = 0; i < localProcs.Length; i++)
                     {
                         localProcs[i].Kill();
                     }
