@@ -61,10 +61,10 @@ namespace UpdateOnFly_OPC_UA
                 string PathAndname = args[1] + "\\" + args[0] + ".exe";
                 lb.Items.Add("Запуск удаления старого ехе-шника!");
                 // удаление необходимого файла (Старый ехе-шник):
-                if (File.Exists(PathAndname))
+                if (File.Exists(PathAndname) && File.Exists(args[2]))
                 {
                     // File.Move throws if the destination already exists, so the old exe has to go
-                    // first.
+                    // first, and only when the downloaded one is there to take its place.
                     File.Delete(PathAndname);
                 }
                 MessageBox.Show("Старый ехе-шник удален!");
@@ -100,6 +100,7 @@ namespace UpdateOnFly_OPC_UA
                         rk.SetValue("Ver", args[3]);
                         lb.Items.Add("Версию в реестре исправили");
                     }
+                    rk.Close();
                 }
                 lb.Items.Add("----------");
                 lb.Items.Add("Правим версию в установки и удаллении программ в реестре");
@@ -143,6 +144,7 @@ namespace UpdateOnFly_OPC_UA
                         rk2.SetValue("DisplayName", args[8] + " " + args[7]);
                         lb.Items.Add("DisplayName Uninstall в реестре исправили");
                     }
+                    rk2.Close();
                 }
                 lb.Items.Add("----------");
                 lb.Items.Add("Запускаю новый ехе-к");
@@ -154,11 +156,11 @@ namespace UpdateOnFly_OPC_UA
                 // it.
                 System.Windows.Forms.Application.Exit();
             }
-            catch
+            catch (Exception ex)
             {
                 // Any exception lands here, including a missing argument, and ends the update at
                 // the step that failed. Later steps, including starting the new exe, do not run.
-                MessageBox.Show("В процессе обновления возникло исключение");
+                MessageBox.Show("В процессе обновления возникло исключение" + Environment.NewLine + ex.Message);
                 System.Windows.Forms.Application.Exit();
             }
         }
