@@ -57,7 +57,7 @@ namespace UpdateOnFly_OPC_UA
                 MessageBox.Show("Процесс удалился(закрылся)!");
                 lb.Items.Add("----------");
                 // Example: args[1] = "C:\App" and args[0] = "Sim" give "C:\App\Sim.exe". The move
-                // and the final start build the same path.
+                // and the final start use the same path.
                 string PathAndname = args[1] + "\\" + args[0] + ".exe";
                 lb.Items.Add("Запуск удаления старого ехе-шника!");
                 // удаление необходимого файла (Старый ехе-шник):
@@ -72,7 +72,7 @@ namespace UpdateOnFly_OPC_UA
                 lb.Items.Add("----------");
                 lb.Items.Add("Копирую новый ехе-к с AppData в ProgramFiles");
                 //Копируем ехе-к на место старого
-                File.Move(args[2], args[1] + "\\" + args[0] + ".exe");
+                File.Move(args[2], PathAndname);
                 lb.Items.Add("Новый ехе-к скопирован в ProgramFiles");
                 lb.Items.Add("----------");
                 lb.Items.Add("Правим версию в реестре");
@@ -150,7 +150,7 @@ namespace UpdateOnFly_OPC_UA
                 lb.Items.Add("Запускаю новый ехе-к");
                 //Запускаем ехе-к
 
-                Process.Start(args[1] + "\\" + args[0] + ".exe");
+                Process.Start(PathAndname);
                 lb.Items.Add("Новый ехе-к запущен");
                 // The helper quits right after the new process is started and does not wait for
                 // it.
