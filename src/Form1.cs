@@ -34,7 +34,7 @@ namespace UpdateOnFly_OPC_UA
                 for (int i = 0; i < args.Length; i++)
                 {
                     lb.Items.Add(args[i]);
-                    MessageBox.Show("Аргументы запуска Update: [" + i.ToString() + "] = " + args[i].ToString());
+                    MessageBox.Show("Аргументы запуска Update: [" + i.ToString() + "] = " + args[i]);
                 }
                 lb.Items.Add("----------");
                 lb.Items.Add("Начинаю завершение старого процесса!");
